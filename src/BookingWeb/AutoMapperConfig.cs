@@ -22,6 +22,7 @@ namespace BookingWeb
                     cfg.CreateMap<SysUser, CurrentUser>();
                     cfg.CreateMap<SysUser, CurrentCompany>();
                     cfg.CreateMap<SysUser, SubAccountEditViewModel>();
+                    cfg.CreateMap<SysUser, UserEditInfoViewModel>();
                     cfg.CreateMap<SubAccountEditViewModel, SysUser>();
                     cfg.CreateMap<SysUser, SubAccountListViewModel>()
                         .ForMember(x => x.STATUS,
@@ -66,6 +67,8 @@ namespace BookingWeb
                     //订舱确认
                     cfg.CreateMap<OP_CTN, OpCtnConfirmEditViewModel>();
                     cfg.CreateMap<OpCtnConfirmEditViewModel, OP_CTN>();
+                    cfg.CreateMap<OP_CTN_DETAIL, OpCtnDetailEditViewModel>();
+                    cfg.CreateMap<OpCtnDetailEditViewModel, OP_CTN_DETAIL>();
                     cfg.CreateMap<OP_TEMPLATE, TemplateListViewModel>();
                     cfg.CreateMap<OP_TEMPLATE, TemplateSaveViewModel>();
                     cfg.CreateMap<TemplateSaveViewModel, OP_TEMPLATE>();

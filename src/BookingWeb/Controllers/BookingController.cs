@@ -983,9 +983,9 @@ namespace BookingWeb.Controllers
             var http = new HttpHelper();
             var item = new HttpItem()
             {
-                URL = "http://203.0.113.10:5000/query",
+                URL = ConfigurationManager.AppSettings["yardQueryUrl"],
                 Encoding = null,
-                Host = "203.0.113.10:5000",
+                Host = new Uri(ConfigurationManager.AppSettings["yardQueryUrl"]).Authority,
                 UserAgent = "Mozilla/5.0 (compatible; MSIE 9.0; Windows NT 6.1; Trident/5.0)",
                 Accept = "gzip, deflate",
                 ContentType = "application/x-www-form-urlencoded",
@@ -1087,7 +1087,7 @@ namespace BookingWeb.Controllers
             var dbClient = bookingDB.Clients.First(c => c.GID == CurrentCompany.CLIENT_ID);
             var prefix = dbClient.CODE + DateTime.Today.ToString("yyyyMMdd");
             var maxCode = bookingDB.Orders
-                .Where(o => o.CORPID == CurrentCompany.GID && o.ORDERNO.StartsWith(prefix))
+                .Where(o => o.CORPID == CurrentCompany.GID && o.ORDERNO.IndexOf(prefix) == 0)
                 .Max(o => o.ORDERNO);
             var serial = 0;
             if (maxCode != null)

@@ -4,7 +4,6 @@ using System;
 using System.Web;
 using System.Web.Mvc;
 
-using BookingWeb.Common;
 
 #endregion
 

@@ -1,7 +1,7 @@
 using BookingWeb.DB;
 using BookingWeb.Helper;
 using BookingWeb.Models;
-using BookingWeb.Resources;
+using Resources;
 using System;
 using System.IO;
 using System.Linq;

@@ -65,14 +65,14 @@ namespace BookingWeb.Job
                 var message = new MimeMessage();
                 message.Subject = sendMail.TITLE;
                 // SEND_TO is taken as a single address.
-                message.To.Add(new MailboxAddress(sendMail.SEND_TO));
+                message.To.Add(MailboxAddress.Parse(sendMail.SEND_TO));
                 message.MessageId = MimeUtils.GenerateMessageId();
                 message.Date = DateTimeOffset.Now;
-                message.From.Add(new MailboxAddress(client.MAIL_ACCOUNT));
+                message.From.Add(MailboxAddress.Parse(client.MAIL_ACCOUNT));
                 // CC_TO is added as one address, not as a list.
                 if (!string.IsNullOrEmpty(sendMail.CC_TO))
                 {
-                    message.Cc.Add(new MailboxAddress(sendMail.CC_TO));
+                    message.Cc.Add(MailboxAddress.Parse(sendMail.CC_TO));
                 }
                 if (sendMail.BODY_TYPE == SendMailBodyType.Text.ToString())
                 {
