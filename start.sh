@@ -5,7 +5,9 @@ set -eu
 . "$(dirname "$0")/run/lib.sh"
 bk_install
 bk_build
-trap bk_stop EXIT INT TERM
+trap bk_stop EXIT
+trap 'exit 130' INT TERM
 bk_start "$BK_ROOT/.run"
 echo "BookingWeb: http://127.0.0.1:$BK_PORT/DEMO/User/Login  (mobile 13800000001, password admin123)"
-while sleep 3600; do :; done
+sleep infinity &
+wait $!

@@ -5,7 +5,8 @@ set -eu
 . "$(dirname "$0")/run/lib.sh"
 bk_install
 bk_build
-trap bk_stop EXIT INT TERM
+trap bk_stop EXIT
+trap 'exit 130' INT TERM
 bk_start "$(mktemp -d /tmp/bookingweb-test.XXXXXX)"
 BOOKING_URL=http://127.0.0.1:$BK_PORT BOOKING_SITE=$BK_SITE BOOKING_DB="Server=127.0.0.1;Port=$BK_DB_PORT;Database=booking;User ID=booking;Password=booking" \
     dotnet test "$BK_ROOT/tests/BookingWeb.Tests/BookingWeb.Tests.csproj" -nologo

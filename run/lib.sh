@@ -69,5 +69,6 @@ bk_stop() {
         [ -f "$BK_RUN/$f.pid" ] && kill "$(cat "$BK_RUN/$f.pid")" 2>/dev/null
     done
     pkill -f "socket=tcp:127.0.0.1:$BK_FCGI_PORT" 2>/dev/null
+    kill $(jobs -p) 2>/dev/null
     wait 2>/dev/null
 }

@@ -73,6 +73,30 @@ namespace BookingWeb.Tests
             return cmd.ExecuteScalar();
         }
 
+        /// <summary>A company admin written as the back office would (registration needs a captcha read by eye).</summary>
+        public static string NewCompany(string mobile, string password, string state = "Indentified")
+        {
+            var gid = Guid.NewGuid().ToString();
+            Sql(@"INSERT INTO SYS_USER (GID, CLIENT_ID, NAME, MOBILE, PASSWORD, EMAIL, COMPANY_NAME, IDENTIFICATION_STATE, IS_ADMIN, REG_TIME, STATUS, INFO_CLIENT)
+                  VALUES (@gid, @client, @name, @mobile, @pwd, 'test@shipper.local', @company, @state, 1, NOW(), 'Active', 'SHIPCO')",
+                ("@gid", gid), ("@client", Client), ("@name", "测试" + mobile), ("@mobile", mobile), ("@pwd", password),
+                ("@company", "测试公司" + mobile), ("@state", state));
+            return gid;
+        }
+
+        /// <summary>The last SMS code the SMS stand-in "sent" to this mobile (its outbox file).</summary>
+        public static string SmsCode(string mobile)
+        {
+            var outbox = System.IO.Path.Combine(Environment.GetEnvironmentVariable("BOOKING_SITE"), "App_Data", "sms-outbox.txt");
+            string code = null;
+            foreach (var line in System.IO.File.ReadAllLines(outbox))
+            {
+                var f = line.Split('\t');
+                if (f[0] == mobile) code = JsonDocument.Parse(f[3]).RootElement.GetProperty("code").GetString();
+            }
+            return code;
+        }
+
         public void Dispose() => http.Dispose();
     }
 }

@@ -21,7 +21,7 @@ namespace BookingWeb.Tests
             Assert.False(resp.GetProperty("Success").GetBoolean());
             var home = site.Get("Home/Index");
             Assert.Equal(HttpStatusCode.Redirect, home.StatusCode);
-            Assert.Contains("/DEMO/user/login", home.Headers.Location.ToString());
+            Assert.Contains("/DEMO/User/Login", home.Headers.Location.ToString());
         }
 
         [Fact]

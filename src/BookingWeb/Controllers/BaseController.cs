@@ -113,7 +113,7 @@ namespace BookingWeb.Controllers
                 if (!filterContext.ActionDescriptor.IsDefined(typeof(AllowAnonymousAttribute), true) &&
                     !filterContext.ActionDescriptor.ControllerDescriptor.IsDefined(typeof(AllowAnonymousAttribute), true))
                 {
-                    filterContext.Result = new RedirectResult( this.Url.Action("login", "user", new { returnURL = this.Request.Url }));
+                    filterContext.Result = new RedirectResult( this.Url.Action("Login", "User", new { returnURL = this.Request.Url }));
                 }
             }
         }

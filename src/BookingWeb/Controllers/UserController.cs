@@ -143,7 +143,7 @@ namespace BookingWeb.Controllers
             {
                 return Redirect(debug.ToString());
             }
-            return RedirectToAction("login");
+            return RedirectToAction("Login");
         }
         #endregion
         #region 跳转登录专用
@@ -305,6 +305,7 @@ namespace BookingWeb.Controllers
                     user.IDENTIFICATION_STATE = UserIdentiState.Identifying.ToString();
                     bookingDB.SaveChanges();
                     InitCurrentUser(user);
+                    resp.Success = true;
                     resp.Message = LangIdentification.MsgSubmitIndentSuccess;
                 }
                 else

@@ -1,0 +1,103 @@
+/*
+ * The one script every page shares.
+ * - <form data-post>: posted as the action expects (FormData, files included); the answer's Message
+ *   goes into the form's .msg element; on Success the page goes to the answer's Url, else to the
+ *   form's data-next, else reloads the lists of the page. Rows inside [data-rows] are renumbered
+ *   (X[0], X[1], ...) before posting, so the binder sees one list.
+ * - <table data-list="url">: filled from a list action with offset/limit (and sort/order from
+ *   th[data-sort], and the fields of the form named by data-filter); its <template> row takes
+ *   {FIELD} placeholders; .prev/.next buttons after the table page it.
+ * - [data-fill=formId] inside a row fills that form from the row; [data-add] / [data-remove] add and
+ *   remove rows of a [data-rows] body from its <template>; a button [data-code=field] posts that
+ *   field as the mobile to its data-url (the SMS code).
+ */
+var bk = {
+    post: function (url, data) {
+        return fetch(url, { method: 'POST', body: data, credentials: 'same-origin' })
+            .then(function (r) { return r.text(); })
+            .then(function (t) { try { return JSON.parse(t); } catch (e) { return { Success: false, Message: t }; } });
+    },
+    esc: function (v) {
+        return v === null || v === undefined ? '' : String(v).replace(/[&<>"']/g, function (c) { return '&#' + c.charCodeAt(0) + ';'; });
+    },
+    fillTemplate: function (tpl, row) {
+        return tpl.replace(/\{(\w+)\}/g, function (m, k) { return bk.esc(row[k]); });
+    },
+    renumber: function (form) {
+        form.querySelectorAll('[data-rows]').forEach(function (body) {
+            Array.prototype.forEach.call(body.children, function (tr, i) {
+                tr.querySelectorAll('[name]').forEach(function (el) { el.name = el.name.replace(/\[\d+\]/, '[' + i + ']'); });
+            });
+        });
+    },
+    load: function (table) {
+        var data = new FormData(), filter = table.getAttribute('data-filter');
+        if (filter) { data = new FormData(document.getElementById(filter)); }
+        data.set('offset', table.bkOffset || 0);
+        data.set('limit', table.getAttribute('data-limit') || 10);
+        if (table.bkSort) { data.set('sort', table.bkSort); data.set('order', table.bkOrder); }
+        return bk.post(table.getAttribute('data-list'), data).then(function (r) {
+            var rows = r.DataList || r.Data || r.rows || (Array.isArray(r) ? r : []);
+            table.bkTotal = r.Total !== undefined ? r.Total : (r.total !== undefined ? r.total : rows.length);
+            var body = table.tBodies[0], tpl = table.querySelector('template').innerHTML;
+            body.innerHTML = '';
+            rows.forEach(function (row) {
+                var t = document.createElement('tbody');
+                t.innerHTML = bk.fillTemplate(tpl, row);
+                Array.prototype.slice.call(t.children).forEach(function (tr) { tr.bkRow = row; body.appendChild(tr); });
+            });
+            var info = table.parentNode.querySelector('.total');
+            if (info) { info.textContent = (table.bkOffset || 0) + rows.length + ' / ' + table.bkTotal; }
+            table.dispatchEvent(new CustomEvent('loaded', { detail: r }));
+            return r;
+        });
+    },
+    loadAll: function () { document.querySelectorAll('table[data-list]').forEach(bk.load); }
+};
+
+document.addEventListener('submit', function (e) {
+    var form = e.target;
+    if (!form.hasAttribute('data-post')) { return; }
+    e.preventDefault();
+    bk.renumber(form);
+    var data = new FormData(form);
+    if (e.submitter && e.submitter.name) { data.set(e.submitter.name, e.submitter.value); }
+    var lists = document.querySelectorAll('table[data-filter="' + form.id + '"]');
+    if (form.id && lists.length) { lists.forEach(function (t) { t.bkOffset = 0; bk.load(t); }); return; }
+    bk.post(form.action, data).then(function (r) {
+        var msg = form.querySelector('.msg');
+        if (msg) { msg.textContent = r.Message || ''; }
+        if (r.Success) {
+            var next = r.Url || form.getAttribute('data-next');
+            if (next) { location.href = next; } else { bk.loadAll(); }
+        }
+    });
+});
+
+document.addEventListener('click', function (e) {
+    var el = e.target, table;
+    if (el.matches('th[data-sort]')) {
+        table = el.closest('table');
+        table.bkOrder = table.bkSort === el.getAttribute('data-sort') && table.bkOrder === 'asc' ? 'desc' : 'asc';
+        table.bkSort = el.getAttribute('data-sort');
+        bk.load(table);
+    } else if (el.matches('.prev, .next')) {
+        table = el.parentNode.querySelector('table[data-list]');
+        var limit = +(table.getAttribute('data-limit') || 10), off = (table.bkOffset || 0) + (el.matches('.next') ? limit : -limit);
+        if (off >= 0 && off < table.bkTotal) { table.bkOffset = off; bk.load(table); }
+    } else if (el.matches('[data-fill]')) {
+        var form = document.getElementById(el.getAttribute('data-fill')), row = el.closest('tr').bkRow;
+        Array.prototype.forEach.call(form.elements, function (f) { if (f.name in row) { f.value = row[f.name] === null ? '' : row[f.name]; } });
+    } else if (el.matches('[data-add]')) {
+        var body = document.getElementById(el.getAttribute('data-add'));
+        body.insertAdjacentHTML('beforeend', body.parentNode.querySelector('template').innerHTML.replace(/\{\w+\}/g, ''));
+    } else if (el.matches('[data-code]')) {
+        var d = new FormData(), owner = el.form;
+        d.set('mobile', owner.elements[el.getAttribute('data-code')].value);
+        bk.post(el.getAttribute('data-url'), d).then(function (r) { owner.querySelector('.msg').textContent = r.Message; });
+    } else if (el.matches('[data-remove]')) {
+        el.closest('tr').remove();
+    }
+});
+
+document.addEventListener('DOMContentLoaded', bk.loadAll);
