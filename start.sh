@@ -9,5 +9,4 @@ trap bk_stop EXIT
 trap 'exit 130' INT TERM
 bk_start "$BK_ROOT/.run"
 echo "BookingWeb: http://127.0.0.1:$BK_PORT/DEMO/User/Login  (mobile 13800000001, password admin123)"
-sleep infinity &
-wait $!
+wait "$(cat "$BK_RUN/mysqld.pid")"

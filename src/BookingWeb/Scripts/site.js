@@ -10,6 +10,10 @@
  * - [data-fill=formId] inside a row fills that form from the row; [data-add] / [data-remove] add and
  *   remove rows of a [data-rows] body from its <template>; a button [data-code=field] posts that
  *   field as the mobile to its data-url (the SMS code).
+ * - a cell [data-each=LIST] of a list row repeats its inner <template> ([[FIELD]] placeholders) for
+ *   each element of that row's LIST; <datalist data-suggest=url data-field=F> takes its options from
+ *   a Suggest action; <select data-templates=url data-target=formId> lists saved templates and fills
+ *   the form from the chosen one, and a form [data-content-from=formId] posts that form as CONTENT.
  */
 var bk = {
     post: function (url, data) {
@@ -20,8 +24,13 @@ var bk = {
     esc: function (v) {
         return v === null || v === undefined ? '' : String(v).replace(/[&<>"']/g, function (c) { return '&#' + c.charCodeAt(0) + ';'; });
     },
-    fillTemplate: function (tpl, row) {
-        return tpl.replace(/\{(\w+)\}/g, function (m, k) { return bk.esc(row[k]); });
+    fillTemplate: function (tpl, row, re) {
+        return tpl.replace(re || /\{(\w+)\}/g, function (m, k) { return bk.esc(row[k]); });
+    },
+    formJson: function (form) {
+        var o = {};
+        new FormData(form).forEach(function (v, k) { if (typeof v === 'string' && !(k in o)) { o[k] = v; } });
+        return JSON.stringify(o);
     },
     renumber: function (form) {
         form.querySelectorAll('[data-rows]').forEach(function (body) {
@@ -44,6 +53,12 @@ var bk = {
             rows.forEach(function (row) {
                 var t = document.createElement('tbody');
                 t.innerHTML = bk.fillTemplate(tpl, row);
+                t.querySelectorAll('[data-each]').forEach(function (cell) {
+                    var inner = cell.querySelector('template').innerHTML;
+                    cell.innerHTML = (row[cell.getAttribute('data-each')] || []).map(function (item) {
+                        return bk.fillTemplate(inner, item, /\[\[(\w+)\]\]/g);
+                    }).join('');
+                });
                 Array.prototype.slice.call(t.children).forEach(function (tr) { tr.bkRow = row; body.appendChild(tr); });
             });
             var info = table.parentNode.querySelector('.total');
@@ -60,6 +75,8 @@ document.addEventListener('submit', function (e) {
     if (!form.hasAttribute('data-post')) { return; }
     e.preventDefault();
     bk.renumber(form);
+    var source = form.getAttribute('data-content-from');
+    if (source) { form.elements.CONTENT.value = bk.formJson(document.getElementById(source)); }
     var data = new FormData(form);
     if (e.submitter && e.submitter.name) { data.set(e.submitter.name, e.submitter.value); }
     var lists = document.querySelectorAll('table[data-filter="' + form.id + '"]');
@@ -100,4 +117,28 @@ document.addEventListener('click', function (e) {
     }
 });
 
-document.addEventListener('DOMContentLoaded', bk.loadAll);
+document.addEventListener('change', function (e) {
+    var el = e.target;
+    if (el.matches('select[data-templates]') && el.value) {
+        var form = document.getElementById(el.getAttribute('data-target')), content = JSON.parse(el.value);
+        Array.prototype.forEach.call(form.elements, function (f) { if (f.name in content && f.type !== 'hidden') { f.value = content[f.name]; } });
+    }
+});
+
+document.addEventListener('DOMContentLoaded', function () {
+    bk.loadAll();
+    document.querySelectorAll('datalist[data-suggest]').forEach(function (list) {
+        fetch(list.getAttribute('data-suggest'), { credentials: 'same-origin' }).then(function (r) { return r.json(); }).then(function (r) {
+            r.value.forEach(function (row) {
+                var o = document.createElement('option');
+                o.value = row[list.getAttribute('data-field')];
+                list.appendChild(o);
+            });
+        });
+    });
+    document.querySelectorAll('select[data-templates]').forEach(function (sel) {
+        fetch(sel.getAttribute('data-templates'), { credentials: 'same-origin' }).then(function (r) { return r.json(); }).then(function (list) {
+            list.forEach(function (t) { sel.add(new Option(t.NAME, t.CONTENT)); });
+        });
+    });
+});
