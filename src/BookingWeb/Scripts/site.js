@@ -3,7 +3,8 @@
  * - <form data-post>: posted as the action expects (FormData, files included); the answer's Message
  *   goes into the form's .msg element; on Success the page goes to the answer's Url, else to the
  *   form's data-next, else reloads the lists of the page. Rows inside [data-rows] are renumbered
- *   (X[0], X[1], ...) before posting, so the binder sees one list.
+ *   (X[0], X[1], ...; the last index of a name) before posting, so the binder sees one list. A form
+ *   [data-rows-into=tbodyId] adds the answer's List as rows of that body instead.
  * - <table data-list="url">: filled from a list action with offset/limit (and sort/order from
  *   th[data-sort], and the fields of the form named by data-filter); its <template> row takes
  *   {FIELD} placeholders; .prev/.next buttons after the table page it.
@@ -35,7 +36,7 @@ var bk = {
     renumber: function (form) {
         form.querySelectorAll('[data-rows]').forEach(function (body) {
             Array.prototype.forEach.call(body.children, function (tr, i) {
-                tr.querySelectorAll('[name]').forEach(function (el) { el.name = el.name.replace(/\[\d+\]/, '[' + i + ']'); });
+                tr.querySelectorAll('[name]').forEach(function (el) { el.name = el.name.replace(/\[\d+\](?!.*\[\d+\])/, '[' + i + ']'); });
             });
         });
     },
@@ -82,8 +83,13 @@ document.addEventListener('submit', function (e) {
     var lists = document.querySelectorAll('table[data-filter="' + form.id + '"]');
     if (form.id && lists.length) { lists.forEach(function (t) { t.bkOffset = 0; bk.load(t); }); return; }
     bk.post(form.action, data).then(function (r) {
-        var msg = form.querySelector('.msg');
+        var msg = form.querySelector('.msg'), into = form.getAttribute('data-rows-into');
         if (msg) { msg.textContent = r.Message || ''; }
+        if (into && r.Success) {
+            var body = document.getElementById(into), tpl = body.parentNode.querySelector('template').innerHTML;
+            r.List.forEach(function (row) { body.insertAdjacentHTML('beforeend', bk.fillTemplate(tpl, row)); });
+            return;
+        }
         if (r.Success) {
             var next = r.Url || form.getAttribute('data-next');
             if (next) { location.href = next; } else { bk.loadAll(); }
