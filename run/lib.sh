@@ -7,6 +7,7 @@ BK_FCGI_PORT=19000
 BK_DB_PORT=33061
 BK_SMTP_PORT=2525
 BK_YARD_PORT=15000
+BK_DISPATCH_PORT=15001
 BK_PACKAGES="mono-complete mono-fastcgi-server4 nginx-light mariadb-server libgdiplus fonts-dejavu-core python3-aiosmtpd python3-pycryptodome"
 
 bk_install() {
@@ -38,7 +39,7 @@ bk_sql() { mariadb -S "$BK_RUN/mysqld.sock" -uroot "$@"; }
 # bk_start RUN_DIR: a fresh database the first time, then MariaDB, stubs, fastcgi-mono-server4, nginx
 bk_start() {
     BK_RUN=$1; mkdir -p "$BK_RUN"
-    for p in $BK_PORT $BK_FCGI_PORT $BK_DB_PORT $BK_SMTP_PORT $BK_YARD_PORT; do
+    for p in $BK_PORT $BK_FCGI_PORT $BK_DB_PORT $BK_SMTP_PORT $BK_YARD_PORT $BK_DISPATCH_PORT; do
         bk_port_free $p || { echo "port $p is in use: stop the other BookingWeb first" >&2; return 1; }
     done
     local fresh=""
@@ -62,19 +63,24 @@ bk_start() {
     echo $! >"$BK_RUN/smtp.pid"
     /usr/bin/python3 "$BK_ROOT/stubs/yard_stub.py" $BK_YARD_PORT "$BK_ROOT/stubs/yard_data.json" >"$BK_RUN/yard.log" 2>&1 &
     echo $! >"$BK_RUN/yard.pid"
+    /usr/bin/python3 "$BK_ROOT/stubs/dispatch_stub.py" $BK_DISPATCH_PORT \
+        "$(sed -n 's/.*key="dispatchApiEncryptKey" value="\([^"]*\)".*/\1/p' "$BK_SITE/Web.config")" \
+        "$BK_ROOT/stubs/dispatch_data.json" >"$BK_RUN/dispatch.log" 2>&1 &
+    echo $! >"$BK_RUN/dispatch.pid"
     (cd "$BK_SITE" && MONO_IOMAP=all exec fastcgi-mono-server4 /applications=/:"$BK_SITE" \
         /socket=tcp:127.0.0.1:$BK_FCGI_PORT >"$BK_RUN/fastcgi.log" 2>&1) &
     echo $! >"$BK_RUN/fastcgi.pid"
     sed -e "s#@PORT@#$BK_PORT#; s#@FCGI_PORT@#$BK_FCGI_PORT#; s#@SITE@#$BK_SITE#; s#@TMP@#$BK_RUN#g" \
         "$BK_ROOT/run/nginx.conf.in" >"$BK_RUN/nginx.conf"
     nginx -c "$BK_RUN/nginx.conf" -p "$BK_RUN" 2>>"$BK_RUN/nginx-error.log"
-    bk_wait_port $BK_SMTP_PORT "SMTP stub" && bk_wait_port $BK_YARD_PORT "yard stub" && bk_wait_port $BK_FCGI_PORT fastcgi-mono-server4 && bk_wait_port $BK_PORT nginx
+    bk_wait_port $BK_SMTP_PORT "SMTP stub" && bk_wait_port $BK_YARD_PORT "yard stub" &&
+        bk_wait_port $BK_DISPATCH_PORT "dispatch stub" && bk_wait_port $BK_FCGI_PORT fastcgi-mono-server4 && bk_wait_port $BK_PORT nginx
 }
 
 bk_stop() {
     set +e
     [ -n "${BK_RUN:-}" ] || return 0
-    for f in nginx fastcgi mysqld smtp yard; do
+    for f in nginx fastcgi mysqld smtp yard dispatch; do
         [ -f "$BK_RUN/$f.pid" ] && kill "$(cat "$BK_RUN/$f.pid")" 2>/dev/null
     done
     pkill -f "socket=tcp:127.0.0.1:$BK_FCGI_PORT" 2>/dev/null

@@ -7,7 +7,9 @@
  *   [data-rows-into=tbodyId] adds the answer's List as rows of that body instead.
  * - <table data-list="url">: filled from a list action with offset/limit (and sort/order from
  *   th[data-sort], and the fields of the form named by data-filter); its <template> row takes
- *   {FIELD} placeholders; .prev/.next buttons after the table page it.
+ *   {FIELD} placeholders; .prev/.next buttons after the table page it, .msg beside it shows the
+ *   answer's Message and [data-sum=FIELD] the sum of that field; a button [data-list-url] with
+ *   data-target=tableId (re)loads that table from its url.
  * - [data-fill=formId] inside a row fills that form from the row; [data-add] / [data-remove] add and
  *   remove rows of a [data-rows] body from its <template>; a button [data-code=field] posts that
  *   field as the mobile to its data-url (the SMS code).
@@ -47,7 +49,7 @@ var bk = {
         data.set('limit', table.getAttribute('data-limit') || 10);
         if (table.bkSort) { data.set('sort', table.bkSort); data.set('order', table.bkOrder); }
         return bk.post(table.getAttribute('data-list'), data).then(function (r) {
-            var rows = r.DataList || r.Data || r.rows || (Array.isArray(r) ? r : []);
+            var rows = r.DataList || r.Data || r.rows || r.ChangeList || (Array.isArray(r) ? r : []);
             table.bkTotal = r.Total !== undefined ? r.Total : (r.total !== undefined ? r.total : rows.length);
             var body = table.tBodies[0], tpl = table.querySelector('template').innerHTML;
             body.innerHTML = '';
@@ -62,8 +64,12 @@ var bk = {
                 });
                 Array.prototype.slice.call(t.children).forEach(function (tr) { tr.bkRow = row; body.appendChild(tr); });
             });
-            var info = table.parentNode.querySelector('.total');
+            var info = table.parentNode.querySelector('.total'), msg = table.parentNode.querySelector('.msg');
             if (info) { info.textContent = (table.bkOffset || 0) + rows.length + ' / ' + table.bkTotal; }
+            if (msg) { msg.textContent = r.Message || ''; }
+            table.parentNode.querySelectorAll('[data-sum]').forEach(function (el) {
+                el.textContent = rows.reduce(function (a, row) { return a + (+row[el.getAttribute('data-sum')] || 0); }, 0).toFixed(2);
+            });
             table.dispatchEvent(new CustomEvent('loaded', { detail: r }));
             return r;
         });
@@ -114,6 +120,10 @@ document.addEventListener('click', function (e) {
     } else if (el.matches('[data-add]')) {
         var body = document.getElementById(el.getAttribute('data-add'));
         body.insertAdjacentHTML('beforeend', body.parentNode.querySelector('template').innerHTML.replace(/\{\w+\}/g, ''));
+    } else if (el.matches('[data-list-url]')) {
+        table = document.getElementById(el.getAttribute('data-target'));
+        table.setAttribute('data-list', el.getAttribute('data-list-url'));
+        bk.load(table);
     } else if (el.matches('[data-code]')) {
         var d = new FormData(), owner = el.form;
         d.set('mobile', owner.elements[el.getAttribute('data-code')].value);
