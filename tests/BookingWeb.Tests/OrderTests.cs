@@ -28,7 +28,7 @@ namespace BookingWeb.Tests
 
         private static T Wait<T>(Func<T> read, Func<T, bool> done)
         {
-            var end = DateTime.Now.AddSeconds(60);
+            var end = DateTime.Now.AddSeconds(180); // the job sends one queued mail per 5 s run, and a test run queues a dozen
             var value = read();
             while (!done(value) && DateTime.Now < end) { Thread.Sleep(500); value = read(); }
             return value;
