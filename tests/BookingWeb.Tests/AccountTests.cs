@@ -60,7 +60,7 @@ namespace BookingWeb.Tests
         [Fact]
         public void Identification_takes_a_licence_image()
         {
-            Site.NewCompany("13700000003", "pw", "NotIndent");
+            var gid = Site.NewCompany("13700000003", "pw", "NotIndent");
             using var site = Site.LoggedIn("13700000003", "pw");
             var png = System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
             HttpContent Upload(string name) => new MultipartFormDataContent { { new StringContent("91370200X"), "companyCode" },
@@ -70,6 +70,9 @@ namespace BookingWeb.Tests
             Assert.True(ok.GetProperty("Success").GetBoolean(), Message(ok));
             Assert.Contains("认证中", site.GetText("User/Identification"));
             Assert.Equal(png, site.Get("User/ViewIdentifyImg").Content.ReadAsByteArrayAsync().Result);
+            Assert.Equal(HttpStatusCode.Redirect, new Site().Get("User/ViewIdentifyImg?uid=" + gid).StatusCode);
+            using var other = Site.LoggedIn();
+            Assert.Equal(HttpStatusCode.NotFound, other.Get("User/ViewIdentifyImg?uid=" + gid).StatusCode);
         }
 
         [Fact]

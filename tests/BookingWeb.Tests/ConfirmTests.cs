@@ -74,11 +74,16 @@ namespace BookingWeb.Tests
                 ("list[0].DetailList[0].DESCRIPTION", "TOYS"), ("list[0].DetailList[1].PKGS", "10")).GetProperty("Success").GetBoolean());
             Assert.Equal(40m, Convert.ToDecimal(Site.Sql("SELECT SUM(PKGS) FROM OP_CTN_DETAIL WHERE CTN_ID = @c", ("@c", ctn))));
             Assert.Contains("TOYS", site.GetText("Booking/CtnDetail?sino=" + sino));
+            using var other = Site.LoggedIn();
+            Assert.Equal("操作失败", Message(other.Post("Booking/SaveDetailData", ("list[0].CTN_ID", ctn), ("list[0].DetailList[0].PKGS", "1"))));
+            Assert.Equal(40m, Convert.ToDecimal(Site.Sql("SELECT SUM(PKGS) FROM OP_CTN_DETAIL WHERE CTN_ID = @c", ("@c", ctn))));
 
             var stamp = OrderTests.Field(site.GetText("Booking/ConfirmEdit?sino=" + sino), "MODIFYTIME");
             Assert.Equal("提交成功", Message(SaveSI(site, ordno, "Submit", "SIMB0001", sino, stamp)));
             Assert.Equal("Submit", OrderColumn("SISTATUS", ordno));
             Assert.Equal("ops@shipper.local", Site.Sql("SELECT SEND_TO FROM OP_SEND_MAIL WHERE TITLE LIKE '%SIMB0001%'"));
+            other.Send(HttpMethod.Post, "Booking/ConfirmCancel", new FormUrlEncodedContent(new Dictionary<string, string> { ["sino"] = sino }));
+            Assert.Equal("Submit", OrderColumn("SISTATUS", ordno));
 
             Assert.True(site.Post("Booking/ConfirmCancel", ("sino", sino)).GetProperty("Success").GetBoolean());
             Assert.Equal("Create", OrderColumn("SISTATUS", ordno));

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 
@@ -75,6 +76,11 @@ namespace BookingWeb.Tests
             Assert.Equal("VOYNO", change.GetProperty("Field").GetString());
             Assert.Equal("V1", change.GetProperty("SrcValue").GetString());
             Assert.Equal("V2", change.GetProperty("DestValue").GetString());
+            using (var other = Site.LoggedIn())
+            {
+                var form = new System.Net.Http.FormUrlEncodedContent(new[] { new KeyValuePair<string, string>("logId", logs[0].GetProperty("LogId").GetInt32().ToString()) });
+                Assert.DoesNotContain("ChangeList", other.Send(System.Net.Http.HttpMethod.Post, "Log/ChangeData", form).Content.ReadAsStringAsync().Result);
+            }
             var first = site.Post("Log/ChangeData", ("logId", logs[1].GetProperty("LogId").GetInt32().ToString()));
             Assert.Equal("没有更早的记录可以比较", first.GetProperty("Message").GetString());
         }

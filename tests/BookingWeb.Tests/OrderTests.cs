@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -76,6 +77,12 @@ namespace BookingWeb.Tests
             var outbox = Environment.GetEnvironmentVariable("BOOKING_MAIL_OUTBOX");
             Assert.Contains(Directory.GetFiles(outbox), f => File.ReadAllText(f).Contains("订舱编号：" + orderNo));
 
+            using (var other = Site.LoggedIn())
+            {
+                Assert.Equal("要查看的数据不存在", other.GetText("Booking/Order?ordno=" + ordno));
+                other.Send(HttpMethod.Post, "Booking/CancelSubmit", new FormUrlEncodedContent(new Dictionary<string, string> { ["ordno"] = ordno }));
+                Assert.Equal("Submit", Site.Sql("SELECT BSSTATUS FROM OP_SEAE_ORDER WHERE ORDNO = @o", ("@o", ordno)));
+            }
             Assert.Equal("操作失败", Message(site.Post("Booking/OrderDelete", ("ordno", ordno))));
             Assert.True(site.Post("Booking/CancelSubmit", ("ordno", ordno)).GetProperty("Success").GetBoolean());
             Assert.DoesNotContain("订舱提交", site.GetText("Booking/Order?ordno=" + ordno));

@@ -33,7 +33,7 @@ namespace BookingWeb.Controllers
             }
             if (!string.IsNullOrEmpty(ordno))
             {
-                var dbOrder = bookingDB.Orders.FirstOrDefault(o => o.ORDNO == ordno);
+                var dbOrder = bookingDB.Orders.FirstOrDefault(o => o.ORDNO == ordno && o.CORPID == CurrentCompany.GID);
                 if (dbOrder == null) { return Content(Resources.LangAll.MsgViewDataNotExist); }
                 viewModel = dbOrder.AsEditViewModel();
                 viewModel.CtrnList = bookingDB.Ctns.Where(c => c.ORDNO == ordno).AsOrderEditViewModelList();
@@ -108,7 +108,7 @@ namespace BookingWeb.Controllers
 
         public ActionResult Copy(string srcORDNO)
         {
-            var dbOrder = bookingDB.Orders.First(o => o.ORDNO == srcORDNO);
+            var dbOrder = bookingDB.Orders.First(o => o.ORDNO == srcORDNO && o.CORPID == CurrentCompany.GID);
             var viewModel = dbOrder.AsEditViewModel();
             viewModel.CtrnList = bookingDB.Ctns.Where(c => c.ORDNO == srcORDNO).AsOrderEditViewModelList();
             viewModel.ORDNO = string.Empty;
@@ -140,7 +140,7 @@ namespace BookingWeb.Controllers
             }
             else
             {
-                dbOrder = bookingDB.Orders.First(o => o.ORDNO == viewModel.ORDNO);
+                dbOrder = bookingDB.Orders.First(o => o.ORDNO == viewModel.ORDNO && o.CORPID == CurrentCompany.GID);
                 if (dbOrder.MODIFYTIME != null && dbOrder.MODIFYTIME.Value.Ticks != viewModel.MODIFYTIME)
                 {
                     return Json(new RespCommon { Success = false, Message = Resources.LangAll.MsgDataSaveByOther });
@@ -233,7 +233,7 @@ namespace BookingWeb.Controllers
         public ActionResult CancelSubmit(string ordno)
         {
             var result = new RespCommon();
-            var dbOrder = bookingDB.Orders.First(o => o.ORDNO == ordno);
+            var dbOrder = bookingDB.Orders.First(o => o.ORDNO == ordno && o.CORPID == CurrentCompany.GID);
             if (dbOrder.BSSTATUS == OrderStatus.Submit.ToString())
             {
                 dbOrder.BSSTATUS = OrderStatus.Create.ToString();
@@ -263,7 +263,7 @@ namespace BookingWeb.Controllers
         public ActionResult OrderDelete(string ordno)
         {
             var result = new RespCommon();
-            var order = bookingDB.Orders.First(o => o.ORDNO == ordno);
+            var order = bookingDB.Orders.FirstOrDefault(o => o.ORDNO == ordno && o.CORPID == CurrentCompany.GID);
             if (order != null && (order.BSSTATUS == OrderStatus.Create.ToString()
                 || order.BSSTATUS == OrderStatus.Back.ToString()))
             {
@@ -384,7 +384,7 @@ namespace BookingWeb.Controllers
             ConfirmEditViewModel viewModel = null;
             if (!string.IsNullOrEmpty(ordno))
             {
-                var dbOrder = bookingDB.Orders.First(o => o.ORDNO == ordno);
+                var dbOrder = bookingDB.Orders.First(o => o.ORDNO == ordno && o.CORPID == CurrentCompany.GID);
                 if (dbOrder.BSSTATUS == OrderStatus.Confirm.ToString())
                 {
                     viewModel = dbOrder.AsConfirmEditViewModel();
@@ -422,7 +422,7 @@ namespace BookingWeb.Controllers
             ConfirmEditViewModel viewModel = null;
             if (!string.IsNullOrEmpty(sino))
             {
-                var dbConfirm = bookingDB.Confirms.First(o => o.SINO == sino);
+                var dbConfirm = bookingDB.Confirms.First(o => o.SINO == sino && o.CORPID == CurrentCompany.GID);
                 viewModel = dbConfirm.AsEditViewModel();
                 viewModel.CtrnList = bookingDB.Ctns.Where(c => c.ORDNO == sino).AsConfirmEditViewModelList();
                 if (dbConfirm.CLOSEDOCDATE.HasValue)
@@ -478,7 +478,7 @@ namespace BookingWeb.Controllers
             if (string.IsNullOrWhiteSpace(viewModel.SINO))
             {
                 //这里订舱表肯定已经有了，不考虑为null的情况
-                var srcOrder = bookingDB.Orders.First(o => o.ORDNO == viewModel.ORDNO);
+                var srcOrder = bookingDB.Orders.First(o => o.ORDNO == viewModel.ORDNO && o.CORPID == CurrentCompany.GID);
                 isAdd = true;
                 viewModel.SINO = Guid.NewGuid().ToString();
                 dbConfirm = viewModel.AsModel();
@@ -493,7 +493,7 @@ namespace BookingWeb.Controllers
             }
             else
             {
-                dbConfirm = bookingDB.Confirms.First(o => o.SINO == viewModel.SINO);
+                dbConfirm = bookingDB.Confirms.First(o => o.SINO == viewModel.SINO && o.CORPID == CurrentCompany.GID);
                 if (dbConfirm.MODIFYTIME != null && dbConfirm.MODIFYTIME.Value.Ticks != viewModel.MODIFYTIME)
                 {
                     return Json(new RespCommon { Success = false, Message = Resources.LangAll.MsgDataSaveByOther });
@@ -536,7 +536,7 @@ namespace BookingWeb.Controllers
 
             //订舱单
             var confirmCount = bookingDB.Confirms.Count(c => c.ORDNO == viewModel.ORDNO && c.SINO != viewModel.SINO);
-            var dbOrder = bookingDB.Orders.First(o => o.ORDNO == viewModel.ORDNO);
+            var dbOrder = bookingDB.Orders.First(o => o.ORDNO == viewModel.ORDNO && o.CORPID == CurrentCompany.GID);
             var isSubmit = dbConfirm.BSSTATUS == OrderConfirmStatus.Submit.ToString();
             //日志
             if ((isAdd) || (!isAdd && !isSubmit))
@@ -678,7 +678,7 @@ namespace BookingWeb.Controllers
         public ActionResult ConfirmCancel(string sino)
         {
             var result = new RespCommon();
-            var dbConfirm = bookingDB.Confirms.First(o => o.SINO == sino);
+            var dbConfirm = bookingDB.Confirms.First(o => o.SINO == sino && o.CORPID == CurrentCompany.GID);
             if (dbConfirm.BSSTATUS == OrderConfirmStatus.Submit.ToString())
             {
                 var strConfirmStatusConfirm = OrderConfirmStatus.Confirm.ToString();
@@ -720,7 +720,7 @@ namespace BookingWeb.Controllers
         public ActionResult ConfirmDelete(string sino)
         {
             var result = new RespCommon();
-            var confirm = bookingDB.Confirms.First(o => o.SINO == sino);
+            var confirm = bookingDB.Confirms.FirstOrDefault(o => o.SINO == sino && o.CORPID == CurrentCompany.GID);
             var strSaveSta = OrderLogStatus.ConfirmSave.ToString();
             if (confirm != null && confirm.BSSTATUS == OrderConfirmStatus.Create.ToString()
                 || confirm != null && confirm.BSSTATUS == OrderConfirmStatus.Reject.ToString())
@@ -851,7 +851,7 @@ namespace BookingWeb.Controllers
         [HttpPost]
         public ActionResult ConfirmListByOrder(string ordno)
         {
-            var data = bookingDB.Confirms.Where(c => c.ORDNO == ordno).AsListViewModelList();
+            var data = bookingDB.Confirms.Where(c => c.ORDNO == ordno && c.CORPID == CurrentCompany.GID).AsListViewModelList();
             return Json(data);
         }
 
@@ -862,7 +862,7 @@ namespace BookingWeb.Controllers
             ctnList.ForEach(c => c.DetailList = bookingDB.CtnDetails.Where(d => d.CTN_ID == c.CTN_ID).AsEditViewModelList());
             ViewBag.CtnList = ctnList;
 
-            var sidata = bookingDB.Confirms.First(c => c.SINO == sino);
+            var sidata = bookingDB.Confirms.First(c => c.SINO == sino && c.CORPID == CurrentCompany.GID);
             ViewBag.SiObject = JsonConvert.SerializeObject(new { HSCODE = sidata.HSCODE, MARKS = sidata.MARKS, DESCRIPTION = sidata.DESCRIPTION });
 
             ViewBag.HSCODE = sidata.HSCODE;
@@ -876,8 +876,16 @@ namespace BookingWeb.Controllers
         public ActionResult SaveDetailData(List<OpCtnListDetailViewModel> list)
         {
             var result = new RespCommon();
+            var corpId = CurrentCompany.GID;
             foreach (var ctn in list)
             {
+                //只能保存本公司截单的箱子
+                if (!bookingDB.Ctns.Any(c => c.CTN_ID == ctn.CTN_ID && bookingDB.Confirms.Any(s => s.SINO == c.ORDNO && s.CORPID == corpId)))
+                {
+                    result.Success = false;
+                    result.Message = Resources.LangAll.MsgOptFail;
+                    return Json(result);
+                }
                 bookingDB.CtnDetails.RemoveRange(bookingDB.CtnDetails.Where(d => d.CTN_ID == ctn.CTN_ID));
                 foreach (var detail in ctn.DetailList)
                 {

@@ -64,7 +64,7 @@ namespace BookingWeb.Controllers
         {
             var result = new RespChangeLog();
 
-            var currentLog = this.infoDB.Logs.First(l => l.LogId == logId);//当前选中的日志
+            var currentLog = this.infoDB.Logs.First(l => l.LogId == logId && l.OpCompanyId == this.CurrentCompany.GID);//当前选中的日志
             var previousLog = this.infoDB.Logs.OrderByDescending(l => l.LogId).FirstOrDefault(l => l.BillNO == currentLog.BillNO && l.Module == currentLog.Module && l.LogId < currentLog.LogId);//选中日志的前一条日志
             if (previousLog != null)
             {

@@ -325,7 +325,6 @@ namespace BookingWeb.Controllers
             return Json(resp);
         }
 
-        [AllowAnonymous]
         [HttpGet]
         public ActionResult ViewIdentifyImg(string uid)
         {
@@ -333,7 +332,13 @@ namespace BookingWeb.Controllers
             {
                 uid = CurrentUser.GID;
             }
-            var user = bookingDB.Users.FirstOrDefault(u => u.GID == uid);
+            //只能查看本公司账号的图片
+            var companyGid = CurrentCompany.GID;
+            var user = bookingDB.Users.FirstOrDefault(u => u.GID == uid && (u.GID == companyGid || u.PARENT_ID == companyGid));
+            if (user == null)
+            {
+                return HttpNotFound();
+            }
             var path = Server.MapPath(user.PIC_PATH);
             return File(path, "image/*");
         }
