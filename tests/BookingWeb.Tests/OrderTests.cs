@@ -92,15 +92,28 @@ namespace BookingWeb.Tests
         }
 
         [Fact]
-        public void Mail_that_the_server_refuses_is_tried_three_times_then_failed()
+        public void Queued_mail_is_sent_with_its_body_or_ends_failed()
         {
             Site.Sql(@"INSERT INTO SYS_CLIENT (GID, NAME, CODE, EMAIL, SMTP_SERVER, SMTP_PORT, SMTP_SSL, MAIL_ACCOUNT, MAIL_PASSWORD)
-                       VALUES ('BADMAIL', 'bad', 'BM', 'x@demo.local', '127.0.0.1', 2525, 0, 'booking@demo.local', 'wrong')");
-            var gid = Guid.NewGuid().ToString();
-            Site.Sql(@"INSERT INTO OP_SEND_MAIL (GID, TITLE, SEND_TO, CC_TO, BODY, BODY_TYPE, STATUS, CREATE_TIME, TRY_COUNT, CLIENT_ID)
-                       VALUES (@g, 'refused', 'x@demo.local', '', 'body', 'Text', 'Create', '2000-01-01', 0, 'BADMAIL')", ("@g", gid));
-            var tries = Wait(() => Site.Sql("SELECT CONCAT(STATUS, TRY_COUNT) FROM OP_SEND_MAIL WHERE GID = @g", ("@g", gid)), s => (string)s == "Fail3");
-            Assert.Equal("Fail3", tries);
+                       VALUES ('BADMAIL', 'bad', 'BM', 'x@demo.local', '127.0.0.1', 2525, 0, 'booking@demo.local', 'wrong'), ('NOSMTP', 'no smtp', 'NS', '', '', 25, 0, '', '')");
+            string Queue(string client, string to, string bodyType, string body)
+            {
+                var gid = Guid.NewGuid().ToString();
+                Site.Sql(@"INSERT INTO OP_SEND_MAIL (GID, TITLE, SEND_TO, CC_TO, BODY, BODY_TYPE, STATUS, CREATE_TIME, TRY_COUNT, CLIENT_ID)
+                           VALUES (@g, 'queued', @to, '', @body, @type, 'Create', '2000-01-01', 0, @c)", ("@g", gid), ("@to", to), ("@body", body), ("@type", bodyType), ("@c", client));
+                return gid;
+            }
+            string State(string gid) => (string)Site.Sql("SELECT CONCAT(STATUS, TRY_COUNT) FROM OP_SEND_MAIL WHERE GID = @g", ("@g", gid));
+            var refused = Queue("BADMAIL", "x@demo.local", "Text", "body");
+            var unconfigured = Queue("NOSMTP", "x@demo.local", "Text", "body");
+            var twoAddresses = Queue("DEMO", "a@demo.local;b@demo.local", "Text", "body");
+            var html = Queue("DEMO", "x@demo.local", "Html", "<p>HTML-BODY-1</p>");
+            Assert.Equal("Fail3", Wait(() => State(refused), s => s == "Fail3"));
+            Assert.Equal("Fail1", Wait(() => State(unconfigured), s => s == "Fail1"));
+            Assert.Equal("Fail3", Wait(() => State(twoAddresses), s => s == "Fail3"));
+            Assert.Equal("Success1", Wait(() => State(html), s => s == "Success1"));
+            var outbox = Environment.GetEnvironmentVariable("BOOKING_MAIL_OUTBOX");
+            Assert.Contains(Directory.GetFiles(outbox), f => File.ReadAllText(f).Contains("text/html") && File.ReadAllText(f).Contains("<p>HTML-BODY-1</p>"));
         }
 
         [Fact]

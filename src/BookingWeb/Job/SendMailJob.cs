@@ -2,7 +2,8 @@
  * Runs as a Quartz job that sends at most one queued e-mail per run. It takes the oldest mail in
  * Create status, marks it Sending with a time and a raised try count, and saves. It then reads the
  * owning client's SMTP settings and sends through MailKit. A successful send sets the mail to
- * Success. On an exception the mail goes back to Create while tries remain, or else to Fail. The
+ * Success. A mail whose client or SMTP settings are missing goes to Fail. On an exception while
+ * the message is built or sent the mail goes back to Create while tries remain, or else to Fail. The
  * database context is a field, so it lives as long as the job instance.
  */
 using BookingWeb.DB;
@@ -53,6 +54,8 @@ namespace BookingWeb.Job
                 if (client==null)
                 {
                     log.Error("邮件<" + sendMail.TITLE + ">发送失败：找不到ID为" + sendMail.CLIENT_ID + "的CLIENT");
+                    sendMail.STATUS = staFail;
+                    bookingDB.SaveChanges();
                     return;
                 }
                 if (string.IsNullOrEmpty(client.SMTP_SERVER) ||
@@ -60,29 +63,38 @@ namespace BookingWeb.Job
                     string.IsNullOrEmpty(client.MAIL_PASSWORD))
                 {
                     log.Error("邮件<" + sendMail.TITLE + ">发送失败：ID为" + sendMail.CLIENT_ID + "的CLIENT未正确配置邮件发送服务器");
+                    sendMail.STATUS = staFail;
+                    bookingDB.SaveChanges();
                     return;
                 }
                 var message = new MimeMessage();
                 message.Subject = sendMail.TITLE;
-                // SEND_TO is taken as a single address.
-                message.To.Add(MailboxAddress.Parse(sendMail.SEND_TO));
-                message.MessageId = MimeUtils.GenerateMessageId();
-                message.Date = DateTimeOffset.Now;
-                message.From.Add(MailboxAddress.Parse(client.MAIL_ACCOUNT));
-                // CC_TO is added as one address, not as a list.
-                if (!string.IsNullOrEmpty(sendMail.CC_TO))
-                {
-                    message.Cc.Add(MailboxAddress.Parse(sendMail.CC_TO));
-                }
-                if (sendMail.BODY_TYPE == SendMailBodyType.Text.ToString())
-                {
-                    message.Body = new TextPart("plain")
-                    {
-                        Text = sendMail.BODY
-                    };
-                }
                 try
                 {
+                    // SEND_TO is taken as a single address; one that does not parse is a failed try.
+                    message.To.Add(MailboxAddress.Parse(sendMail.SEND_TO));
+                    message.MessageId = MimeUtils.GenerateMessageId();
+                    message.Date = DateTimeOffset.Now;
+                    message.From.Add(MailboxAddress.Parse(client.MAIL_ACCOUNT));
+                    // CC_TO is added as one address, not as a list.
+                    if (!string.IsNullOrEmpty(sendMail.CC_TO))
+                    {
+                        message.Cc.Add(MailboxAddress.Parse(sendMail.CC_TO));
+                    }
+                    if (sendMail.BODY_TYPE == SendMailBodyType.Text.ToString())
+                    {
+                        message.Body = new TextPart("plain")
+                        {
+                            Text = sendMail.BODY
+                        };
+                    }
+                    else
+                    {
+                        message.Body = new TextPart("html")
+                        {
+                            Text = sendMail.BODY
+                        };
+                    }
                     using (var smtpClient = new SmtpClient())
                     {
                         // SMTP_SSL is the useSsl flag of Connect, so true opens an SSL connection
