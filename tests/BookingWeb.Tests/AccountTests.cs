@@ -20,6 +20,7 @@ namespace BookingWeb.Tests
             Assert.True(sent.GetProperty("Success").GetBoolean());
             Assert.Matches("^[0-9]{4}$", Site.SmsCode("13700000001"));
             Assert.Equal("获取验证码过于频繁，请稍后再试", Message(site.Post("Common/GetMobileCode", ("mobile", "13700000001"))));
+            Assert.False(site.Post("Common/GetMobileCode", ("mobile", "")).GetProperty("Success").GetBoolean());
 
             (string, string)[] Form(string mobile, string name) => new[] { ("NAME", name), ("MOBILE", mobile), ("PASSWORD", "pw"),
                 ("COMPANY_NAME", "新公司"), ("Captcha", "no-such-text"), ("MobileCode", Site.SmsCode("13700000001")) };

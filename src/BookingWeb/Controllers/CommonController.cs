@@ -75,11 +75,16 @@ namespace BookingWeb.Controllers
 
 
                 //发送手机验证码
-                AliMessageTools.SendSignCodeMsg(mobile, strMobileCode);
-
-
-                result.Success = true;
-                result.Message = LangCommon.MsgMobileCodeSent;
+                if (AliMessageTools.SendSignCodeMsg(mobile, strMobileCode))
+                {
+                    result.Success = true;
+                    result.Message = LangCommon.MsgMobileCodeSent;
+                }
+                else
+                {
+                    result.Success = false;
+                    result.Message = LangAll.MsgOptFail;
+                }
             }
 
             return Json(result);

@@ -2,8 +2,8 @@
  * Sends one SMS verification code through the cloud SMS API. It builds a client profile for a
  * fixed region from static credentials, then registers the SMS endpoint. It then sends a request
  * with a fixed sign name and template, passing the code as a JSON template parameter. Server and
- * client exceptions from the SDK are written to the console rather than thrown, so the method
- * never reports success or failure to its caller.
+ * client exceptions from the SDK are written to the console rather than thrown; the method answers
+ * true only when the service accepted the message (its response code is "OK").
  */
 using System;
 using Aliyun.Acs.Core.Exceptions;
@@ -27,7 +27,7 @@ namespace BookingWeb.Helper
         /// The code is placed into the JSON template parameter without escaping, so it must contain
         /// no quote or backslash characters.
         /// </summary>
-        public static void SendSignCodeMsg(String phoneNum, String code)
+        public static bool SendSignCodeMsg(String phoneNum, String code)
         {
 
             IClientProfile profile = DefaultProfile.GetProfile(regionIdForPop, accessId, accessSecret);
@@ -50,9 +50,9 @@ namespace BookingWeb.Helper
                 request.OutId= "001";
                 //hint 此处可能会抛出异常，注意catch
                 SendSmsResponse sendSmsResponse = acsClient.GetAcsResponse(request);
-                // Only the response message is written out, and the method returns the same way
-                // whatever the response says.
+                // The response message is written out; any code but "OK" is a refusal.
                 Console.WriteLine(sendSmsResponse.Message);
+                return sendSmsResponse.Code == "OK";
             }
             catch (ServerException)
             {
@@ -62,6 +62,7 @@ namespace BookingWeb.Helper
             {
                 Console.WriteLine("ClientException");
             }
+            return false;
         }
 
     }
