@@ -116,8 +116,6 @@ namespace BookingWeb.Helper
     }
     public static class LogHelper
     {
-        private static DB.InfoDB infoDB = new DB.InfoDB();
-
         public static bool Log(OpLogModule module, OpLogType type, string billNO, string mblno, string json)
         {
             if (System.Web.HttpContext.Current.Session["UserInfo"] != null && System.Web.HttpContext.Current.Session["CompanyInfo"] != null)
@@ -139,8 +137,12 @@ namespace BookingWeb.Helper
                     JsonValue = json
                 };
 
-                infoDB.Logs.Add(item);
-                infoDB.SaveChanges();
+                //每次记录用自己的数据上下文，上下文不能被多个请求同时使用
+                using (var infoDB = new DB.InfoDB())
+                {
+                    infoDB.Logs.Add(item);
+                    infoDB.SaveChanges();
+                }
                 return true;
             }
             else
