@@ -289,7 +289,7 @@ namespace BookingWeb.Controllers
         }
 
         [HttpPost]
-        public ActionResult OrderListData(ReqOrderList req, int offset = 1, int limit = 10, string sort = "", string order = "asc")
+        public ActionResult OrderListData(ReqOrderList req, int offset = 0, int limit = 10, string sort = "", string order = "asc")
         {
             var query = bookingDB.Orders.Where(o => o.CORPID == CurrentCompany.GID);
             if (!string.IsNullOrWhiteSpace(req.MBLNO))
@@ -350,7 +350,7 @@ namespace BookingWeb.Controllers
                 }
                 else
                 {
-                    if (sort.ToUpper() == "SHIPPER") { query = query.OrderByDescending(o => o.SHIPPER); }
+                    if (sort.ToUpper() == "CARRIER") { query = query.OrderByDescending(o => o.CARRIER); }
                     else if (sort.ToUpper() == "YARD") { query = query.OrderByDescending(o => o.YARD); }
                     else if (sort.ToUpper() == "CNTRTOTAL") { query = query.OrderByDescending(o => o.CNTRTOTAL); }
                     else if (sort.ToUpper() == "PORTLOAD") { query = query.OrderByDescending(o => o.PORTLOAD); }
@@ -514,7 +514,7 @@ namespace BookingWeb.Controllers
             viewModel.CtrnList.ForEach(ctn =>
             {
                 ctn.CTNNUM = 1;
-                var ctnType = ctn.CTNALL.Substring(0, 2);
+                var ctnType = ctn.CTNALL != null && ctn.CTNALL.Length >= 2 ? ctn.CTNALL.Substring(0, 2) : string.Empty;
                 if (ctnType == "20") { ctn.TEU = ctn.CTNNUM; }
                 else if (ctnType == "40" || ctnType == "45") { ctn.TEU = ctn.CTNNUM * 2; }
                 var dbCtn = dbCtnList.FirstOrDefault(c => c.CTN_ID == ctn.CTN_ID);
@@ -774,7 +774,7 @@ namespace BookingWeb.Controllers
         }
 
         [HttpPost]
-        public ActionResult ConfirmListData(ReqConfirmList req, int offset = 1, int limit = 10, string sort = "", string order = "asc")
+        public ActionResult ConfirmListData(ReqConfirmList req, int offset = 0, int limit = 10, string sort = "", string order = "asc")
         {
             var query = bookingDB.Confirms.Where(o => o.CORPID == CurrentCompany.GID);
             if (!string.IsNullOrWhiteSpace(req.MBLNO))
@@ -820,7 +820,7 @@ namespace BookingWeb.Controllers
                 }
                 else
                 {
-                    if (sort.ToUpper() == "SHIPPER") { query = query.OrderByDescending(o => o.SHIPPER); }
+                    if (sort.ToUpper() == "CARRIER") { query = query.OrderByDescending(o => o.CARRIER); }
                     else if (sort.ToUpper() == "YARD") { query = query.OrderByDescending(o => o.YARD); }
                     else if (sort.ToUpper() == "CNTRTOTAL") { query = query.OrderByDescending(o => o.CNTRTOTAL); }
                     else if (sort.ToUpper() == "PORTLOAD") { query = query.OrderByDescending(o => o.PORTLOAD); }
@@ -922,7 +922,7 @@ namespace BookingWeb.Controllers
 
             var item = new HttpItem()
             {
-                URL = dbClient.URL + string.Format("/dispatch/main/GetSaleOpSeaeList?start={0}&limit={1}&condition={2}&sort=&order=&hasNoFee=false", offset, limit, condition),
+                URL = dbClient.URL + string.Format("/dispatch/main/GetSaleOpSeaeList?start={0}&limit={1}&condition={2}&sort=&order=&hasNoFee=false", offset, limit, HttpUtility.UrlEncode(condition)),
                 Encoding = null,
                 Host = dbClient.URL.Replace("http://", ""),
                 UserAgent = "Mozilla/5.0 (compatible; MSIE 9.0; Windows NT 6.1; Trident/5.0)",
@@ -958,7 +958,7 @@ namespace BookingWeb.Controllers
 
             var item = new HttpItem()
             {
-                URL = dbClient.URL + "/dispatch/main/GetFeeList?BSNO=" + BSNO + "&sort=&order=",
+                URL = dbClient.URL + "/dispatch/main/GetFeeList?BSNO=" + HttpUtility.UrlEncode(BSNO) + "&sort=&order=",
                 Encoding = null,
                 Host = dbClient.URL.Replace("http://", ""),
                 UserAgent = "Mozilla/5.0 (compatible; MSIE 9.0; Windows NT 6.1; Trident/5.0)",

@@ -28,7 +28,7 @@ namespace BookingWeb.Controllers
         /// <param name="limit"></param>
         /// <returns></returns>
         [HttpPost]
-        public ActionResult LogData(ReqLogQuery req, int offset = 1, int limit = 10)
+        public ActionResult LogData(ReqLogQuery req, int offset = 0, int limit = 10)
         {
             var data = new RespPageData();//分页数据
 

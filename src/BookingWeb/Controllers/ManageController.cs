@@ -29,7 +29,7 @@ namespace BookingWeb.Controllers
         /// <param name="limit"></param>
         /// <returns></returns>
         [HttpPost]
-        public ActionResult ClientListData(int offset = 1, int limit = 10)
+        public ActionResult ClientListData(int offset = 0, int limit = 10)
         {
             if (ManagerId.IndexOf(this.CurrentUser.GID) == -1)
             {
@@ -61,6 +61,14 @@ namespace BookingWeb.Controllers
             }
 
             var client = this.bookingDB.Clients.FirstOrDefault(c => c.GID == model.GID);
+            if (client == null)
+            {
+                return Json(new
+                {
+                    Success = false,
+                    Message = Resources.LangAll.MsgOptFail
+                });
+            }
             client.NAME = model.NAME;
             client.CODE = model.CODE;
             client.URL = model.URL;

@@ -383,6 +383,14 @@ namespace BookingWeb.Controllers
                 return Json(resp);
             }
 
+            //手机号已被其他账号使用
+            if (bookingDB.Users.Any(u => u.MOBILE == viewModel.MOBILE && u.CLIENT_ID == ClientId && u.GID != viewModel.GID))
+            {
+                resp.Success = false;
+                resp.Message = LangReg.MsgUserMobileExist;
+                return Json(resp);
+            }
+
             if (!string.IsNullOrWhiteSpace(viewModel.GID))
             {
                 //更新
@@ -442,6 +450,14 @@ namespace BookingWeb.Controllers
             {
                 resp.Success = false;
                 resp.Message = LangReg.MsgMobileCodeInvalid;
+                return Json(resp);
+            }
+
+            //手机号已被其他账号使用
+            if (bookingDB.Users.Any(u => u.MOBILE == newMobile && u.CLIENT_ID == ClientId && u.GID != CurrentUser.GID))
+            {
+                resp.Success = false;
+                resp.Message = LangReg.MsgUserMobileExist;
                 return Json(resp);
             }
 
@@ -531,7 +547,7 @@ namespace BookingWeb.Controllers
             RespCommon resp = new RespCommon();
 
             //手机号不存在
-            var user = bookingDB.Users.FirstOrDefault(u => u.MOBILE == mobile);
+            var user = bookingDB.Users.FirstOrDefault(u => u.MOBILE == mobile && u.CLIENT_ID == ClientId);
             if (user == null)
             {
                 resp.Success = false;
