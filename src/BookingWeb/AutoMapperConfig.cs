@@ -41,19 +41,19 @@ namespace BookingWeb
 
                     cfg.CreateMap<OP_SEAE_ORDER, OrderEditViewModel>()
                         .ForMember(x => x.ISCONTAINERSOC,
-                            map => map.MapFrom(t => t.ISCONTAINERSOC == "1" ? true : false))
+                            map => map.MapFrom(t => t.ISCONTAINERSOC == "1"))
                         .ForMember(x => x.ETD,
                             map => map.MapFrom(t => t.ETD.HasValue ? t.ETD.Value.ToString("yyyy-MM-dd") : ""))
                         .ForMember(x => x.MODIFYTIME,
                             map => map.MapFrom(t => t.MODIFYTIME.HasValue ? t.MODIFYTIME.Value.Ticks : 0));
                     cfg.CreateMap<OP_SEAE_ORDER, ConfirmEditViewModel>()
                         .ForMember(x => x.ISCONTAINERSOC,
-                            map => map.MapFrom(t => t.ISCONTAINERSOC == "1" ? true : false))
+                            map => map.MapFrom(t => t.ISCONTAINERSOC == "1"))
                         .ForMember(x => x.ETD,
                             map => map.MapFrom(t => t.ETD.HasValue ? t.ETD.Value.ToString("yyyy-MM-dd") : ""));
                     cfg.CreateMap<OP_SEAE_SI, ConfirmEditViewModel>()
                         .ForMember(x => x.ISCONTAINERSOC,
-                            map => map.MapFrom(t => t.ISCONTAINERSOC == "1" ? true : false))
+                            map => map.MapFrom(t => t.ISCONTAINERSOC == "1"))
                         .ForMember(x => x.ETD,
                             map => map.MapFrom(t => t.ETD.HasValue ? t.ETD.Value.ToString("yyyy-MM-dd") : ""))
                         .ForMember(x => x.MODIFYTIME,

@@ -26,10 +26,7 @@ namespace BookingWeb.Controllers
         {
             get
             {
-                return _clintId;
-            }
-            private set
-            {
+                return _clientId;
             }
         }
 
@@ -65,7 +62,7 @@ namespace BookingWeb.Controllers
             }
         }
 
-        private string _clintId;
+        private string _clientId;
 
         protected void InitCurrentUser(SysUser user)
         {
@@ -92,7 +89,7 @@ namespace BookingWeb.Controllers
             }
 
             //指定当前客户端
-            _clintId = clientId;
+            _clientId = clientId;
 
             //当前使用的语言，如果没有Identification标识，表示中文
             var lang = filterContext.RouteData.Values["lang"];
@@ -103,8 +100,7 @@ namespace BookingWeb.Controllers
             //当不是中文的时候就设定到指定语言
             if (lang.ToString() != "cn")
             {
-                var currentLang = filterContext.RouteData.Values["lang"].ToString();
-                System.Threading.Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.CreateSpecificCulture(currentLang);
+                System.Threading.Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.CreateSpecificCulture(lang.ToString());
             }
 
             //非匿名请求则验证SESSION登录状态

@@ -1051,17 +1051,17 @@ namespace BookingWeb.Controllers
                 }
                 string errorMsg;
 
-                var vc = ExcelHelper.ExcelToDatatable(file.InputStream, extension, out errorMsg);
+                var table = ExcelHelper.ExcelToDatatable(file.InputStream, extension, out errorMsg);
                 if (!string.IsNullOrEmpty(errorMsg))
                 {
                     result.Success = false;
                     result.Message = errorMsg;
                     return Json(result);
                 }
-                if (vc.Rows.Count > 0)
+                if (table.Rows.Count > 0)
                 {
                     result.List = new List<OpCtnConfirmEditViewModel>();
-                    foreach (DataRow row in vc.Rows)
+                    foreach (DataRow row in table.Rows)
                     {
                         var item = new OpCtnConfirmEditViewModel();
                         item.CTNALL = row["箱型"].ToString();

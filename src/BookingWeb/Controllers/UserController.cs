@@ -138,10 +138,10 @@ namespace BookingWeb.Controllers
         public ActionResult Logout()
         {
             Session["UserInfo"] = null;
-            var debug = Session["Origin"];
-            if (debug != null)
+            var origin = Session["Origin"];
+            if (origin != null)
             {
-                return Redirect(debug.ToString());
+                return Redirect(origin.ToString());
             }
             return RedirectToAction("Login");
         }
