@@ -989,11 +989,12 @@ namespace BookingWeb.Controllers
                 return Json(data);
             }
             var http = new HttpHelper();
+            var yardQueryUrl = ConfigurationManager.AppSettings["yardQueryUrl"];
             var item = new HttpItem()
             {
-                URL = ConfigurationManager.AppSettings["yardQueryUrl"],
+                URL = yardQueryUrl,
                 Encoding = null,
-                Host = new Uri(ConfigurationManager.AppSettings["yardQueryUrl"]).Authority,
+                Host = new Uri(yardQueryUrl).Authority,
                 UserAgent = "Mozilla/5.0 (compatible; MSIE 9.0; Windows NT 6.1; Trident/5.0)",
                 Accept = "gzip, deflate",
                 ContentType = "application/x-www-form-urlencoded",

@@ -384,7 +384,7 @@ namespace BookingWeb.Controllers
             }
 
             //手机号已被其他账号使用
-            if (bookingDB.Users.Any(u => u.MOBILE == viewModel.MOBILE && u.CLIENT_ID == ClientId && u.GID != viewModel.GID))
+            if (MobileUsedByOther(viewModel.MOBILE, viewModel.GID))
             {
                 resp.Success = false;
                 resp.Message = LangReg.MsgUserMobileExist;
@@ -454,7 +454,7 @@ namespace BookingWeb.Controllers
             }
 
             //手机号已被其他账号使用
-            if (bookingDB.Users.Any(u => u.MOBILE == newMobile && u.CLIENT_ID == ClientId && u.GID != CurrentUser.GID))
+            if (MobileUsedByOther(newMobile, CurrentUser.GID))
             {
                 resp.Success = false;
                 resp.Message = LangReg.MsgUserMobileExist;
@@ -516,6 +516,12 @@ namespace BookingWeb.Controllers
                 return code.ToLower() == captcha.ToLower();
             }
             return false;
+        }
+
+        //手机号已被本客户端的其他账号使用
+        private bool MobileUsedByOther(string mobile, string gid)
+        {
+            return bookingDB.Users.Any(u => u.MOBILE == mobile && u.CLIENT_ID == ClientId && u.GID != gid);
         }
 
         //验证短信码
